@@ -71,6 +71,17 @@ public abstract class SceneTest
         Tap("GameView", "OnCloseTutorial");
     }
 
+    /// <summary>
+    /// Key 9 clears the wave; the next-wave popup opens once its sub-wave ends. The wait after
+    /// lets the popup's shadow finish fading in, since a tap during that fade leaves it stuck.
+    /// </summary>
+    protected static void ClearWave()
+    {
+        Key(KeyCode.Alpha9);
+        Assert.True(WaitFor(() => GameData.GAME_VIEW.Popup_NextWave.activeSelf, 10));
+        Wait(1);
+    }
+
     protected static T[] Find<T>() where T : Component
     {
         return Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(T)), o => (T)o);
