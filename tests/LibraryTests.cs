@@ -57,6 +57,7 @@ public class LibraryTests
         Assert.Equal("penguin", read.Title);
         Assert.Equal(3, read.Level);
 
+        Assert.Contains("WAVE_LIMIT_SCORE", XML_IO.LoadXmlFromResource("Tables/Data/", "Define"));
         Assert.Equal(string.Empty, XML_IO.LoadXmlFile(path + ".missing"));
         Assert.Contains("does not exists", XML_IO.GetErrorMassage());
     }
