@@ -45,11 +45,8 @@ public class ADManager : BaseSingleton<ADManager>
     {
         WWW info = new WWW(infoUrl);
         yield return info;
-        if (!string.IsNullOrEmpty(info.error))
-        {
-            Debug.Log("ADManager// " + info.error + " : " + infoUrl);
+        if (hasError(info))
             yield break;
-        }
 
         // {"list":[{"id":..,"link":"..","image":".."}, ...]}
         JsonData data = JsonMapper.ToObject(info.text);
@@ -61,11 +58,8 @@ public class ADManager : BaseSingleton<ADManager>
 
         WWW image = new WWW(ad["image"].ToString());
         yield return image;
-        if (!string.IsNullOrEmpty(image.error))
-        {
-            Debug.Log("ADManager// " + image.error + " : " + image.url);
+        if (hasError(image))
             yield break;
-        }
 
         m_currentId = JsonHelper.JsonDataContainKey(ad, "id") ? ad["id"].ToString() : string.Empty;
         m_currentLink = ad["link"].ToString();
@@ -81,7 +75,17 @@ public class ADManager : BaseSingleton<ADManager>
     {
         WWW www = new WWW(url);
         yield return www;
-        if (!string.IsNullOrEmpty(www.error))
-            Debug.Log("ADManager// " + www.error + " : " + url);
+        hasError(www);
+    }
+
+    /// <summary>
+    /// Whether the request failed; a failure is logged with its URL.
+    /// </summary>
+    private static bool hasError(WWW www)
+    {
+        if (string.IsNullOrEmpty(www.error))
+            return false;
+        Debug.Log("ADManager// " + www.error + " : " + www.url);
+        return true;
     }
 }

@@ -71,8 +71,7 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            return EngineLoop.s_objects.Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.m_components).Where(c => type.IsInstanceOfType(c)).ToArray();
+            return EngineLoop.ActiveComponents().Where(c => type.IsInstanceOfType(c)).ToArray();
         }
 
         internal virtual void DestroyNow() { m_destroyed = true; }
@@ -367,8 +366,7 @@ namespace UnityEngine
             frameCount++;
             Time.Advance(deltaTime);
 
-            List<MonoBehaviour> behaviours = s_objects.Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.m_components).OfType<MonoBehaviour>().ToList();
+            List<MonoBehaviour> behaviours = ActiveComponents().OfType<MonoBehaviour>().ToList();
             foreach (MonoBehaviour b in behaviours)
             {
                 if (!b.m_started && Alive(b))
@@ -410,7 +408,7 @@ namespace UnityEngine
         /// <summary>Sends a message such as OnApplicationPause to every active behaviour.</summary>
         public static void Broadcast(string methodName, object value)
         {
-            foreach (MonoBehaviour b in s_objects.Where(go => go.activeInHierarchy).SelectMany(go => go.m_components).OfType<MonoBehaviour>().ToArray())
+            foreach (MonoBehaviour b in ActiveComponents().OfType<MonoBehaviour>().ToArray())
                 Call(b, methodName, value);
         }
 
@@ -429,6 +427,11 @@ namespace UnityEngine
             Time.Reset();
             Input.EndFrame();
             Application.quitRequested = false;
+        }
+
+        internal static IEnumerable<Component> ActiveComponents()
+        {
+            return s_objects.Where(go => go.activeInHierarchy).SelectMany(go => go.m_components);
         }
 
         private static bool Alive(Component c) { return !c.m_destroyed && c.gameObject.activeInHierarchy; }
@@ -465,8 +468,7 @@ namespace UnityEngine
         // Rigidbody.
         private static void Physics()
         {
-            List<BoxCollider> boxes = s_objects.Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.m_components).OfType<BoxCollider>().ToList();
+            List<BoxCollider> boxes = ActiveComponents().OfType<BoxCollider>().ToList();
             s_contacts.RemoveWhere(pair => pair.Item1.m_destroyed || pair.Item2.m_destroyed);
             for (int i = 0; i < boxes.Count; i++)
             {
