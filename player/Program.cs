@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -31,7 +32,7 @@ public static class Program
         switch (words[0])
         {
             case "wait":
-                int frames = (int)Math.Round(float.Parse(words[1]) / FRAME);
+                int frames = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / FRAME);
                 for (int i = 0; i < frames && !Application.quitRequested; i++)
                     EngineLoop.Frame(FRAME);
                 break;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -52,7 +53,7 @@ public class Define
             if (field.FieldType == typeof(string[]))
                 field.SetValue(null, row.Value.Split(','));
             else
-                field.SetValue(null, Convert.ChangeType(row.Value, field.FieldType));
+                field.SetValue(null, Convert.ChangeType(row.Value, field.FieldType, CultureInfo.InvariantCulture));
         }
     }
 }

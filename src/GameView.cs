@@ -669,7 +669,7 @@ public class GameView : MonoBehaviour {
     public void ShowClearBonus()
     {
         StopCoroutine("delayShowClearBonus");
-        StartCoroutine(delayShowClearBonus());
+        StartCoroutine("delayShowClearBonus");
     }
     private IEnumerator delayShowClearBonus()
     {

@@ -77,7 +77,7 @@ public class Penguin : MonoBehaviour {
 
                 GameData.AddPoint(fish.transform.localPosition, Define.FISH_SINGLE_POINT);
 
-                m_fish = collider.transform;
+                m_fish = collision.transform;
 
                 // The fish is reparented so it rides along with the penguin at a fixed offset
                 // behind it.
@@ -101,7 +101,7 @@ public class Penguin : MonoBehaviour {
                 // FISH_DOUBLE_POINT.
                 GameData.AddPoint(fish.transform.localPosition, Define.FISH_DOUBLE_POINT * (BaseSingleton<GameData>.Instance.CurrentWave + 1));
 
-                m_fish = collider.transform;
+                m_fish = collision.transform;
                 
                 collision.transform.parent = transform;
                 collision.transform.localPosition = new Vector3(-65, 0, 0);

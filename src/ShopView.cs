@@ -30,6 +30,17 @@ public class ShopView : MonoBehaviour {
         PriceList = new int[] { Define.PRICE_POINT_ITEM, Define.PRICE_PACK_ITEM, Define.PRICE_TIME_ITEM };
     }
 
+    /// <summary>
+    /// Disabling the shop stops the pop coroutine, so its flag and the enlarged counts are reset
+    /// here.
+    /// </summary>
+    void OnDisable()
+    {
+        m_buying = false;
+        foreach (GameObject item in ItemList)
+            item.transform.FindChild("count").localScale = new Vector3(1, 1, 1);
+    }
+
     void Update()
     {
         // A zero time means no message is pending; once it runs out the default text returns, and

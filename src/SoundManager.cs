@@ -121,11 +121,13 @@ public class SoundManager : MonoBehaviour
         }
 
 		if(loop){
-			// The loop flag is set and never cleared, so the source keeps looping on later plays.
+			// The loop flag stays on the source until a play without looping clears it.
 			m_AudioSource[sound].loop = true;
 			m_AudioSource[sound].Play();
 		}
 		else{
+			if (m_AudioSource.ContainsKey(sound))
+				m_AudioSource[sound].loop = false;
 			Play(sound);
 		}
 	}

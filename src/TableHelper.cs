@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Collections;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 
@@ -373,13 +374,13 @@ public class TableHelper
                 }
                 else if (t.Name == "Int32")
                 {
-                    pro.SetValue(item, int.Parse(t_linedatalist[i]));
+                    pro.SetValue(item, int.Parse(t_linedatalist[i], CultureInfo.InvariantCulture));
                 }
                 else if (t.Name == "Single")
                 {
-                    // int.Parse and float.Parse use the current culture and throw FormatException
-                    // on blank or malformed cells, which aborts the whole table.
-                    pro.SetValue(item, float.Parse(t_linedatalist[i]));
+                    // int.Parse and float.Parse read the invariant culture, as SaveTable writes, and
+                    // throw FormatException on blank or malformed cells, which aborts the whole table.
+                    pro.SetValue(item, float.Parse(t_linedatalist[i], CultureInfo.InvariantCulture));
                 }
             }
             
@@ -416,9 +417,9 @@ public class TableHelper
 		foreach(var item in _table){
 			for (int i = 0; i < proInfos.Length; i++) { 
 				if(i == proInfos.Length-1){
-					allvalue += proInfos[i].GetValue(item).ToString()+"\r\n";
+					allvalue += Convert.ToString(proInfos[i].GetValue(item), CultureInfo.InvariantCulture)+"\r\n";
 				}else{
-					allvalue += proInfos[i].GetValue(item).ToString()+"\t";
+					allvalue += Convert.ToString(proInfos[i].GetValue(item), CultureInfo.InvariantCulture)+"\t";
 				}
 			}
 		}
@@ -451,7 +452,7 @@ public class TableHelper
             catch (System.Exception e)
             {
                 Debug.LogWarning(e.ToString());
-
+                throw;
             }
             finally
             {

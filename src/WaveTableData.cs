@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 /// <summary>
@@ -23,7 +24,7 @@ public class WaveTableData
     {
         // Points are split by "/" and values within a point by ":". For example, "0:100:1/300:0:2"
         // gives [0,100,1] and [300,0,2]. Each array's length follows its own text. An empty entry
-        // throws in float.Parse.
+        // throws in float.Parse, which reads "." as the decimal point whatever the device's locale.
         string[] t_x_y_time = StrData.Split("/".ToCharArray());
         for (int i = 0; i < t_x_y_time.Length; ++i)
         {
@@ -31,7 +32,7 @@ public class WaveTableData
             float[] t_posdata = new float[one_x_y_pos.Length];
             for (int a = 0; a < one_x_y_pos.Length; ++a)
             {
-                t_posdata[a] = float.Parse(one_x_y_pos[a]);
+                t_posdata[a] = float.Parse(one_x_y_pos[a], CultureInfo.InvariantCulture);
             }
             // Appends, so calling OnData twice duplicates the points.
             Data.Add(t_posdata);

@@ -11,7 +11,7 @@ public class XML_IO : MonoBehaviour {
 
     /// <summary>
     /// Shared by every method in this class and never cleared here. Messages are overwritten or
-    /// appended.
+    /// appended; a deserialization fails only on a message that it added itself.
     /// </summary>
     private static string m_ErrorMassage = string.Empty;
     /// <summary>
@@ -80,9 +80,12 @@ public class XML_IO : MonoBehaviour {
             }
             catch (System.Exception e)
             {
-                // Errors are only logged. The writer has already created the file, which may be
-                // left empty or partial.
+                // The writer has already created the file, so the empty or partial file is removed
+                // and the error goes on to the caller.
                 Debug.LogWarning(e.ToString());
+                writer.Close();
+                File.Delete(path);
+                throw;
             }
             finally
             {
@@ -94,6 +97,7 @@ public class XML_IO : MonoBehaviour {
     public static object DeserializeObjectFromString(string source,string text, Type _type)
     {
         object obj = null;
+        int errorLength = m_ErrorMassage.Length;
         StringReader reader = null;
         XmlTextReader textReader = null;
         try
@@ -119,9 +123,9 @@ public class XML_IO : MonoBehaviour {
                 reader.Close();
             reader = null;
         }
-        // Null is returned whenever the message is non-empty, including a message left by an
-        // earlier call from any method here. The source name is appended for context.
-        if (string.IsNullOrEmpty(m_ErrorMassage))
+        // Null is returned when this call added to the message; a message left by an earlier call
+        // does not count. The source name is appended for context.
+        if (m_ErrorMassage.Length == errorLength)
             return obj;
         else
         {

@@ -106,7 +106,14 @@ namespace UnityEngine
         public bool activeSelf { get { return m_active; } }
         public bool activeInHierarchy { get { return m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
-        public void SetActive(bool value) { m_active = value; }
+        // The behaviours that this takes out of the active hierarchy get OnDisable, as in Unity.
+        public void SetActive(bool value)
+        {
+            GameObject[] leaving = value || !m_inScene ? new GameObject[0] : Tree().Where(go => go.activeInHierarchy).ToArray();
+            m_active = value;
+            foreach (MonoBehaviour b in leaving.SelectMany(go => go.m_components).OfType<MonoBehaviour>().ToArray())
+                EngineLoop.Call(b, "OnDisable");
+        }
 
         // Active objects only, as in Unity.
         public static GameObject Find(string name)
@@ -271,10 +278,19 @@ namespace UnityEngine
     {
         internal bool m_started;
 
-        // Runs the routine up to its first yield now; the frame loop resumes it.
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
+
+        // Only a coroutine started by its method's name can be stopped by that name, as in Unity.
+        public Coroutine StartCoroutine(string methodName)
         {
-            Coroutine coroutine = new Coroutine(this, routine);
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return StartCoroutine((IEnumerator)method.Invoke(this, null), methodName);
+        }
+
+        // Runs the routine up to its first yield now; the frame loop resumes it.
+        private Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        {
+            Coroutine coroutine = new Coroutine(this, routine, methodName);
             EngineLoop.s_coroutines.Add(coroutine);
             coroutine.Step();
             return coroutine;
@@ -315,13 +331,11 @@ namespace UnityEngine
         private IEnumerator m_routine;
         private object m_wait;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             m_owner = owner;
             m_routine = routine;
-            // The compiler names an iterator's class "<Method>d__N".
-            string typeName = routine.GetType().Name;
-            m_method = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
+            m_method = methodName;
         }
 
         internal bool Ready()

@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using LitJson;
 using Xunit;
@@ -60,6 +62,35 @@ public class LibraryTests
         Assert.Contains("WAVE_LIMIT_SCORE", XML_IO.LoadXmlFromResource("Tables/Data/", "Define"));
         Assert.Equal(string.Empty, XML_IO.LoadXmlFile(path + ".missing"));
         Assert.Contains("does not exists", XML_IO.GetErrorMassage());
+        // An earlier error does not fail a later deserialization.
+        Assert.Equal("penguin", ((Settings)XML_IO.DeserializeObjectFromString("settings", XML_IO.LoadXmlFile(path), typeof(Settings))).Title);
+
+        // A type the serializer can't write reaches the caller and leaves no file.
+        Assert.ThrowsAny<Exception>(() => XML_IO.SerializeObject(path, new Hashtable(), typeof(Hashtable)));
+        Assert.False(File.Exists(path));
+    }
+
+    [Fact]
+    public void TablesReadAndSaveTheSameUnderACommaDecimalLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            ArrayList waves = TableHelper.ReadPacketTable("uid\tWaveIndex\tSubIndex\tSpeed\tDelay\tStrData\r\n1\t0\t0\t1\t0.5\t0.3:290:1:3:1\r\n", typeof(WaveTableData));
+            Assert.Equal(0.5f, ((WaveTableData)waves[0]).Delay);
+            Assert.Equal(0.3f, ((WaveTableData)waves[0]).Data[0][0]);
+
+            TableHelper.m_TableListHash.Remove(typeof(Row));
+            TableHelper.SetTablelist(typeof(Row), new ArrayList { new Row { uid = 1, Name = "one", Value = 0.25f } });
+            string path = Path.Combine(Path.GetTempPath(), "game-tests-table-de.txt");
+            TableHelper.SaveTable(path, typeof(Row));
+            Assert.Equal(0.25f, ((Row)TableHelper.ReadPacketTable(TableHelper.OutFileToReadTableFile(path), typeof(Row))[0]).Value);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -42,6 +42,23 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
+    public void DisablingTheShopDuringThePopLeavesItReadyToBuy()
+    {
+        Wait(3);
+        Tap("GameView", "OnMoveShop");
+        Wait(4);
+        Tap("ShopView", "OnBuyPointItem");
+
+        GameData.SHOP_VIEW.gameObject.SetActive(false);
+        Wait(0.1f);
+        GameData.SHOP_VIEW.gameObject.SetActive(true);
+        Assert.Equal(1, GameData.SHOP_VIEW.ItemList[GameData.ITEM_POINT].transform.FindChild("count").localScale.x);
+
+        Tap("ShopView", "OnBuyPointItem");
+        Assert.Equal(2, Data.UserPointItemCount);
+    }
+
+    [Fact]
     public void InfoMessageReturnsToTheDefaultAfterThreeSeconds()
     {
         Wait(1);
