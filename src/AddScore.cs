@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class AddScore : MonoBehaviour {
 
-    public static Color INCRESE_TOP_COLOR = new Color(1f, 0.85f, 0.2f, 1f);
+    public static Color INCREASE_TOP_COLOR = new Color(1f, 0.85f, 0.2f, 1f);
     public static Color DECREASE_TOP_COLOR = new Color(1f, 0.25f, 0.25f, 1f);
 
     const float SHOW_TIME = 1.0f;

@@ -81,7 +81,7 @@ public class GameData : BaseSingleton<GameData>
     public static ShopView SHOP_VIEW;
     public static UIView UI_VIEW;
 
-    public static int T_STROE = 1;
+    public static int T_STORE = 1;
 
     public static float START_FLY_X = 350.0f;
     public static float START_FLY_Y = 35.0f;
@@ -231,7 +231,7 @@ public class GameData : BaseSingleton<GameData>
             BaseSingleton<GameData>.instance.isWave = false;
             SoundManager.Instance.Play(GameSound.STAGE_FINISH);
         }
-        ShowDisplayScore(new Vector3(position.x, position.y + 50, LAYER_EFFECT), "" + count, AddScore.INCRESE_TOP_COLOR, "AddScore");
+        ShowDisplayScore(new Vector3(position.x, position.y + 50, LAYER_EFFECT), "" + count, AddScore.INCREASE_TOP_COLOR, "AddScore");
         UI_VIEW.UpdatePoint();
     }
 
@@ -284,9 +284,9 @@ public class GameData : BaseSingleton<GameData>
         GameObject obj = Instantiate(Resources.Load("Prefabs/" + name), Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
         obj.transform.parent = GAME_VIEW.transform;
         obj.transform.localPosition = start;
-        AddScore addSore = obj.GetComponent<AddScore>();
-        addSore.Score(score);
-        addSore.Show(color);
+        AddScore addScore = obj.GetComponent<AddScore>();
+        addScore.Score(score);
+        addScore.Show(color);
     }
 
     public static void ClearEffectList()

@@ -65,7 +65,7 @@ public class GameView : MonoBehaviour {
         StartCoroutine(delayStart());
 
         // The store-specific query parameter is added only for that store build.
-        string url = "http://ads.example/games/adv/reqAdvertiseInfo.php" + (BaseSingleton<GameData>.Instance.currentStore == GameData.T_STROE ? "?vender=sk" : string.Empty);
+        string url = "http://ads.example/games/adv/reqAdvertiseInfo.php" + (BaseSingleton<GameData>.Instance.currentStore == GameData.T_STORE ? "?vender=sk" : string.Empty);
         BaseSingleton<ADManager>.Instance.Setup(url, "http://ads.example/games/adv/reqClick.php", changedADTextureListener);
 
         ADPanel.gameObject.SetActive(false);
@@ -171,7 +171,7 @@ public class GameView : MonoBehaviour {
                 float dx = m_vStartMouseDownPos.x - mouse_pos.x;
                 if (dx > 50)
                 {
-                    StartFlyPungin();
+                    StartFlyPenguin();
                     m_bMouseDown = false;
                 }
             }
@@ -679,7 +679,7 @@ public class GameView : MonoBehaviour {
         yield return new WaitForSeconds(1.63f);
         ClearBonus.gameObject.SetActive(false);
     }
-    public void StartFlyPungin()
+    public void StartFlyPenguin()
     {
         // Each swipe creates a new penguin parented to this view.
         GameObject go = (GameObject)Instantiate(Resources.Load("Prefabs/Penguin"));

@@ -13,7 +13,7 @@ public class XML_IO : MonoBehaviour {
     /// Shared by every method in this class and never cleared here. Messages are overwritten or
     /// appended; a deserialization fails only on a message that it added itself.
     /// </summary>
-    private static string m_ErrorMassage = string.Empty;
+    private static string m_ErrorMessage = string.Empty;
     /// <summary>
     /// XML 파일 로딩 함수. 한 라인 통채로 Text로 읽는다.
     /// </summary>
@@ -23,7 +23,7 @@ public class XML_IO : MonoBehaviour {
         // A missing file gives an empty string and sets the error message.
         if (!File.Exists(filePath))
         {
-            m_ErrorMassage = string.Format("File : ({0}) does not exists ", filePath);
+            m_ErrorMessage = string.Format("File : ({0}) does not exists ", filePath);
             return string.Empty;
         }
         using (StreamReader reader = new StreamReader(filePath, System.Text.Encoding.UTF8))
@@ -35,7 +35,7 @@ public class XML_IO : MonoBehaviour {
             catch (System.Exception e)
             {
                 Debug.LogWarning(e.ToString());
-                m_ErrorMassage = e.ToString();
+                m_ErrorMessage = e.ToString();
             }
             finally
             {
@@ -58,7 +58,7 @@ public class XML_IO : MonoBehaviour {
         TextAsset txt = Resources.Load(resourcePath+txtName,typeof(TextAsset)) as TextAsset;
         if (txt == null)
         {
-            m_ErrorMassage = string.Format("Resource({0}) does not exists", txtName);
+            m_ErrorMessage = string.Format("Resource({0}) does not exists", txtName);
             return string.Empty;
         }
         
@@ -97,7 +97,7 @@ public class XML_IO : MonoBehaviour {
     public static object DeserializeObjectFromString(string source,string text, Type _type)
     {
         object obj = null;
-        int errorLength = m_ErrorMassage.Length;
+        int errorLength = m_ErrorMessage.Length;
         StringReader reader = null;
         XmlTextReader textReader = null;
         try
@@ -112,7 +112,7 @@ public class XML_IO : MonoBehaviour {
         catch (System.Exception e)
         {
             Debug.Log(e.ToString());
-            m_ErrorMassage += e.ToString();
+            m_ErrorMessage += e.ToString();
         }
         finally
         {
@@ -125,11 +125,11 @@ public class XML_IO : MonoBehaviour {
         }
         // Null is returned when this call added to the message; a message left by an earlier call
         // does not count. The source name is appended for context.
-        if (m_ErrorMassage.Length == errorLength)
+        if (m_ErrorMessage.Length == errorLength)
             return obj;
         else
         {
-            m_ErrorMassage += "::"+source;
+            m_ErrorMessage += "::"+source;
             return null;
         }
     }
@@ -151,8 +151,8 @@ public class XML_IO : MonoBehaviour {
             return Path.Combine(Application.dataPath, fileName);
         }
     }
-    public static string GetErrorMassage()
+    public static string GetErrorMessage()
     {
-        return m_ErrorMassage;
+        return m_ErrorMessage;
     }
 }

@@ -61,7 +61,7 @@ public class LibraryTests
 
         Assert.Contains("WAVE_LIMIT_SCORE", XML_IO.LoadXmlFromResource("Tables/Data/", "Define"));
         Assert.Equal(string.Empty, XML_IO.LoadXmlFile(path + ".missing"));
-        Assert.Contains("does not exists", XML_IO.GetErrorMassage());
+        Assert.Contains("does not exists", XML_IO.GetErrorMessage());
         // An earlier error does not fail a later deserialization.
         Assert.Equal("penguin", ((Settings)XML_IO.DeserializeObjectFromString("settings", XML_IO.LoadXmlFile(path), typeof(Settings))).Title);
 
