@@ -26,7 +26,7 @@ public class GameData : BaseSingleton<GameData>
     public int CurrentWaveScore;              // 현재 웨이브 점수
     public int CurrentWaveCoin;               // 현재 웨이브 코인
     public float CurrentWaveDangerCount;      // 현재 웨이브 포위당한횟수
-    public float CurrentWaveRemainTime;       // 현재 웨이브 남은 시간 : 초
+    public float CurrentWaveElapsedTime;      // 현재 웨이브 경과 시간 : 초
 
     /// <summary>
     /// Not used during play; the limit comes from Define.LIMIT_TIME.
@@ -40,7 +40,7 @@ public class GameData : BaseSingleton<GameData>
     //----------- 모든 맵 종합점수 계산용-----------//
     public int TotalScore;
     public int TotalCoin;
-    public float TotalRemainTime;
+    public float TotalElapsedTime;
 
     public int GetFishCount_0;
     public int GetFishCount_1;
@@ -130,7 +130,7 @@ public class GameData : BaseSingleton<GameData>
     {
         CurrentWave = 0;
         CurrentWaveScore = 0;
-        CurrentWaveRemainTime = 0;
+        CurrentWaveElapsedTime = 0;
         CurrentWaveDangerCount = 0;
         CurrentWaveCoin = 0;
 
@@ -140,7 +140,7 @@ public class GameData : BaseSingleton<GameData>
 
         TotalScore = 0;
         TotalCoin = 0;
-        TotalRemainTime = 0;
+        TotalElapsedTime = 0;
 
         GetFishCount_0 = 0;
         GetFishCount_1 = 0;
@@ -252,17 +252,17 @@ public class GameData : BaseSingleton<GameData>
     // 획들한 점수 합산
     public static void ApplyWaveData()
     {
-        // Score and coin are overwritten with this wave's values, while remaining time accumulates
+        // Score and coin are overwritten with this wave's values, while elapsed time accumulates
         // across waves.
         BaseSingleton<GameData>.instance.TotalScore = BaseSingleton<GameData>.instance.CurrentWaveScore;
         BaseSingleton<GameData>.instance.TotalCoin = (BaseSingleton<GameData>.instance.CurrentWaveCoin);
-        // Must be called once per wave, or the remaining time is counted twice.
-        BaseSingleton<GameData>.instance.TotalRemainTime += BaseSingleton<GameData>.instance.CurrentWaveRemainTime;
+        // Must be called once per wave, or the elapsed time is counted twice.
+        BaseSingleton<GameData>.instance.TotalElapsedTime += BaseSingleton<GameData>.instance.CurrentWaveElapsedTime;
     }
 
     public static void InitWaveData()
     {
-        BaseSingleton<GameData>.instance.CurrentWaveRemainTime = 0;
+        BaseSingleton<GameData>.instance.CurrentWaveElapsedTime = 0;
         BaseSingleton<GameData>.instance.CurrentWaveDangerCount = 0;
     }
 

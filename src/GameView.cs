@@ -176,10 +176,9 @@ public class GameView : MonoBehaviour {
                 }
             }
             GameData.UI_VIEW.UpdateTime();
-            // Despite its name, this field accumulates elapsed time. The wave is over when the
-            // elapsed time reaches the limit.
-            BaseSingleton<GameData>.Instance.CurrentWaveRemainTime += Time.deltaTime;
-            if (BaseSingleton<GameData>.Instance.CurrentWaveLimitTime - BaseSingleton<GameData>.Instance.CurrentWaveRemainTime <= 0)
+            // The wave is over when the elapsed time reaches the limit.
+            BaseSingleton<GameData>.Instance.CurrentWaveElapsedTime += Time.deltaTime;
+            if (BaseSingleton<GameData>.Instance.CurrentWaveLimitTime - BaseSingleton<GameData>.Instance.CurrentWaveElapsedTime <= 0)
             {
                 GameOver(true);
             }

@@ -93,8 +93,8 @@ public class UIView : MonoBehaviour {
 
     public void UpdateTime()
     {
-        // Shown time is the limit minus the remain value, e.g. 90 minus 15 shows 01:15.
-        float currentTime = BaseSingleton<GameData>.Instance.CurrentWaveLimitTime - BaseSingleton<GameData>.Instance.CurrentWaveRemainTime;
+        // Shown time is the limit minus the elapsed time, e.g. 90 minus 15 shows 01:15.
+        float currentTime = BaseSingleton<GameData>.Instance.CurrentWaveLimitTime - BaseSingleton<GameData>.Instance.CurrentWaveElapsedTime;
 
         LimitTime_Minute.text = getZeroNum((int)(currentTime / 60));
         LimitTime_Second.text = getZeroNum((int)(currentTime % 60));

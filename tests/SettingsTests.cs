@@ -33,15 +33,15 @@ public class SettingsTests : SceneTest
         Key(KeyCode.Escape);
         Assert.True(View.Popup_Exit.activeSelf);
         Assert.Equal(0, Time.timeScale);
-        float elapsed = Data.CurrentWaveRemainTime;
+        float elapsed = Data.CurrentWaveElapsedTime;
         Wait(1);
-        Assert.Equal(elapsed, Data.CurrentWaveRemainTime);
+        Assert.Equal(elapsed, Data.CurrentWaveElapsedTime);
 
         Tap("GameView", "OnExitNO");
         Assert.False(View.Popup_Exit.activeSelf);
         Assert.Equal(1, Time.timeScale);
         Wait(1);
-        Assert.True(Data.CurrentWaveRemainTime > elapsed);
+        Assert.True(Data.CurrentWaveElapsedTime > elapsed);
         Assert.False(Application.quitRequested);
     }
 
