@@ -186,23 +186,24 @@ public class GameView : MonoBehaviour {
 
         if (BaseSingleton<GameData>.Instance.IsMoveCamera && m_currentGameScrollData != null)
         {
-            float u = m_currentGameScrollData.CameraPosition.x - GameData.GAME_CAMERA.transform.position.x;
+            float gapX = m_currentGameScrollData.CameraPosition.x - GameData.GAME_CAMERA.transform.position.x;
             // The step is a fixed 500 units per second toward the target, capped by a step of
-            // 3*u*dt so the camera slows as it gets close. With u=300 and dt=0.02, x=10 and w=18,
-            // so it moves 10. With u=100, x=10 and w=6, so it moves 6.
-            float x = u / Mathf.Abs(u) * Time.deltaTime * 500;
-            float w = u * Time.deltaTime * 3;
+            // 3*gapX*dt so the camera slows as it gets close. With gapX=300 and dt=0.02, stepX=10
+            // and easeStepX=18, so it moves 10. With gapX=100, stepX=10 and easeStepX=6, so it
+            // moves 6.
+            float stepX = gapX / Mathf.Abs(gapX) * Time.deltaTime * 500;
+            float easeStepX = gapX * Time.deltaTime * 3;
 
-            if (Mathf.Abs(x) > Mathf.Abs(w))
+            if (Mathf.Abs(stepX) > Mathf.Abs(easeStepX))
             {
-                x = w;
+                stepX = easeStepX;
             }
 
-            GameData.GAME_CAMERA.transform.position = new Vector3(GameData.GAME_CAMERA.transform.position.x + x, GameData.GAME_CAMERA.transform.position.y, GameData.GAME_CAMERA.transform.position.z);
+            GameData.GAME_CAMERA.transform.position = new Vector3(GameData.GAME_CAMERA.transform.position.x + stepX, GameData.GAME_CAMERA.transform.position.y, GameData.GAME_CAMERA.transform.position.z);
 
             // Within one unit of the target the scroll ends, and Complete() runs before the
             // reference is cleared so the scroll data can fire its arrival handler once.
-            if (Mathf.Abs(u) < 1.0)
+            if (Mathf.Abs(gapX) < 1.0)
             {
                 BaseSingleton<GameData>.Instance.IsMoveCamera = false;
                 m_currentGameScrollData.Complete();
@@ -213,11 +214,11 @@ public class GameView : MonoBehaviour {
             for (int n = 0; n < Waves.Length; n++)
             {
                 Transform moveTrans = Waves[n];
-                float waveTermX = WaveAngleValues[n];
+                float waveAngle = WaveAngleValues[n];
                 // The sine term is added to the current y every frame rather than to a fixed base,
                 // so the bob builds on itself. The angle advances 2 radians per second.
-                float moveY = Mathf.Sin(waveTermX) / 4.0f + moveTrans.position.y;
-                WaveAngleValues[n] = waveTermX + (Time.deltaTime * 2);
+                float moveY = Mathf.Sin(waveAngle) / 4.0f + moveTrans.position.y;
+                WaveAngleValues[n] = waveAngle + (Time.deltaTime * 2);
                 // Each wave gets its own depth, LAYER_WAVE minus its index, which keeps the draw
                 // order between waves fixed.
                 moveTrans.position = new Vector3(moveTrans.position.x, moveY, GameData.LAYER_WAVE - n);

@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class Penguin : MonoBehaviour {
     private float m_fVx = 1300;
-    private float m_fSpeedX = -800;
+    private float m_fAccelX = -800;
 
     private float m_fWidthSize = 75;
 
@@ -24,9 +24,9 @@ public class Penguin : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         if(m_bFly) {
-            // m_fSpeedX is negative, so the leftward speed falls by 800 per second from 1300 and
+            // m_fAccelX is negative, so the leftward speed falls by 800 per second from 1300 and
             // turns rightward after about 1.6 seconds.
-            m_fVx += m_fSpeedX * Time.deltaTime;
+            m_fVx += m_fAccelX * Time.deltaTime;
 
             transform.position -= new Vector3(m_fVx * Time.deltaTime, 0, 0);
 

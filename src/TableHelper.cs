@@ -158,12 +158,12 @@ public class TableHelper
         foreach (var item in table)
         {
             FieldInfo pro = item.GetType().GetField(_colName);
-            string isCheckValue = pro.GetValue(item).ToString();
+            string fieldValue = pro.GetValue(item).ToString();
             // A row is added once for each equal entry, so repeating a value in _values adds the
             // same row twice.
             foreach(string check in _values)
             {
-                if(isCheckValue == check)
+                if(fieldValue == check)
                 {
                     tablelist.Add(item);
                 }

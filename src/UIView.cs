@@ -27,7 +27,7 @@ public class UIView : MonoBehaviour {
     int fps = 0;
     int lastFPS = 0;
 
-    private float timeA;
+    private float fpsStartTime;
 
     float lastPlayTimeCountSound;
 
@@ -63,7 +63,7 @@ public class UIView : MonoBehaviour {
 
         // Counts frames for one second and then shows the total; the +1 includes the frame that
         // closes the window.
-        if (Time.timeSinceLevelLoad - timeA <= 1)
+        if (Time.timeSinceLevelLoad - fpsStartTime <= 1)
         {
             fps++;
             Fps.text = "FPS : " + lastFPS;
@@ -71,7 +71,7 @@ public class UIView : MonoBehaviour {
         else
         {
             lastFPS = fps + 1;
-            timeA = Time.timeSinceLevelLoad;
+            fpsStartTime = Time.timeSinceLevelLoad;
             fps = 0;
         }
     }

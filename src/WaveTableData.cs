@@ -25,17 +25,17 @@ public class WaveTableData
         // Points are split by "/" and values within a point by ":". For example, "0:100:1/300:0:2"
         // gives [0,100,1] and [300,0,2]. Each array's length follows its own text. An empty entry
         // throws in float.Parse, which reads "." as the decimal point whatever the device's locale.
-        string[] t_x_y_time = StrData.Split("/".ToCharArray());
-        for (int i = 0; i < t_x_y_time.Length; ++i)
+        string[] t_points = StrData.Split("/".ToCharArray());
+        for (int i = 0; i < t_points.Length; ++i)
         {
-            string[] one_x_y_pos = t_x_y_time[i].Split(":".ToCharArray());
-            float[] t_posdata = new float[one_x_y_pos.Length];
-            for (int a = 0; a < one_x_y_pos.Length; ++a)
+            string[] one_point = t_points[i].Split(":".ToCharArray());
+            float[] t_pointdata = new float[one_point.Length];
+            for (int a = 0; a < one_point.Length; ++a)
             {
-                t_posdata[a] = float.Parse(one_x_y_pos[a], CultureInfo.InvariantCulture);
+                t_pointdata[a] = float.Parse(one_point[a], CultureInfo.InvariantCulture);
             }
             // Appends, so calling OnData twice duplicates the points.
-            Data.Add(t_posdata);
+            Data.Add(t_pointdata);
         }
     }
 }
