@@ -72,7 +72,7 @@ public class GameData : BaseSingleton<GameData>
     /// </summary>
     public Dictionary<int, GameScrollData> GameScrollDataList = new Dictionary<int, GameScrollData>();
 
-    public int CurrentGameScrollViewType = 1;
+    public int CurrentGameScrollViewType = GameScrollType.MAIN;
 
     public bool isPlaying;
     public bool isWave;
@@ -148,7 +148,7 @@ public class GameData : BaseSingleton<GameData>
 
         // The screens sit 798 units apart on x. Each entry's callback comes from GAME_VIEW, so
         // Awake must have run before Init.
-        GameScrollDataList[GameScrollType.GAME] = new GameScrollData(GameScrollType.GAME, new Vector3(0.0f, 0.0f, 0.0f), GAME_VIEW.OnMoveCompleteGame);
+        GameScrollDataList[GameScrollType.GAME] = new GameScrollData(GameScrollType.GAME, Vector3.zero, GAME_VIEW.OnMoveCompleteGame);
         GameScrollDataList[GameScrollType.MAIN] = new GameScrollData(GameScrollType.MAIN, new Vector3(798, 0.0f, 0.0f), GAME_VIEW.OnMoveCompleteMain);
         GameScrollDataList[GameScrollType.SHOP] = new GameScrollData(GameScrollType.SHOP, new Vector3(798 * 2, 0.0f, 0.0f), GAME_VIEW.OnMoveCompleteShop);
         isPlaying = false;

@@ -58,8 +58,8 @@ public class GameView : MonoBehaviour {
         Popup_NextWave.SetActive(false);
         Popup_Result.SetActive(false);
         Popup_Exit.SetActive(false);
-        // The camera starts at the position stored for scroll entry 1.
-        GameData.GAME_CAMERA.transform.position = BaseSingleton<GameData>.Instance.GameScrollDataList[1].CameraPosition;
+        // The camera starts at the main screen's position.
+        GameData.GAME_CAMERA.transform.position = BaseSingleton<GameData>.Instance.GameScrollDataList[GameScrollType.MAIN].CameraPosition;
 
 
         StartCoroutine(delayStart());
@@ -337,7 +337,7 @@ public class GameView : MonoBehaviour {
 
         tk2dSpriteAnimator anim = Popup_Result.transform.FindChild("Effect_Octopus_End").GetComponent<tk2dSpriteAnimator>();
         anim.gameObject.SetActive(true);
-        anim.Sprite.color = new Color(1f,1f,1f,1f);
+        anim.Sprite.color = Color.white;
         anim.Play();
     }
     private IEnumerator showShadow(tk2dBaseSprite shadow)

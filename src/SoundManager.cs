@@ -158,7 +158,7 @@ public class SoundManager : MonoBehaviour
             playingBgm = bgm;
 
 			bgm.loop = loop;
-			bgm.volume = 1;
+			bgm.volume = SoundVolume.MAX;
 
 			bgm.Play();
 		}
