@@ -92,8 +92,8 @@ public class GameData : BaseSingleton<GameData>
     public bool IsSound
     {
         // A missing key means sound is on.
-        get { return PlayerPrefs.HasKey("isSound") ? PlayerPrefs.GetInt("isSound") == 1 ? true : false : true; }
-        set { PlayerPrefs.SetInt("isSound", value == true ? 1 : 0); }
+        get { return PlayerPrefs.HasKey("isSound") ? PlayerPrefs.GetInt("isSound") == 1 : true; }
+        set { PlayerPrefs.SetInt("isSound", value ? 1 : 0); }
     }
     public int UserCoin
     {
@@ -255,7 +255,7 @@ public class GameData : BaseSingleton<GameData>
         // Score and coin are overwritten with this wave's values, while elapsed time accumulates
         // across waves.
         BaseSingleton<GameData>.instance.TotalScore = BaseSingleton<GameData>.instance.CurrentWaveScore;
-        BaseSingleton<GameData>.instance.TotalCoin = (BaseSingleton<GameData>.instance.CurrentWaveCoin);
+        BaseSingleton<GameData>.instance.TotalCoin = BaseSingleton<GameData>.instance.CurrentWaveCoin;
         // Must be called once per wave, or the elapsed time is counted twice.
         BaseSingleton<GameData>.instance.TotalElapsedTime += BaseSingleton<GameData>.instance.CurrentWaveElapsedTime;
     }
@@ -271,7 +271,7 @@ public class GameData : BaseSingleton<GameData>
         Vector3 end = start + new Vector3(0, 50, 0);
         GameObject obj = Instantiate(Resources.Load("Prefabs/Coin"), Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
         obj.transform.parent = GAME_VIEW.transform;
-        obj.GetComponent<Coin>().Jump(end, new Vector3(end.x, end.y, end.z));
+        obj.GetComponent<Coin>().Jump(end, end);
         // The coin value is credited at spawn time, not when the coin animation finishes.
         BaseSingleton<GameData>.Instance.CurrentWaveCoin += Define.COIN_SINGLE_VALUE;
 

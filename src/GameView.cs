@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using LitJson;
 using System;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
 public class GameView : MonoBehaviour {
@@ -68,7 +67,7 @@ public class GameView : MonoBehaviour {
         string url = "http://ads.example/games/adv/reqAdvertiseInfo.php" + (BaseSingleton<GameData>.Instance.currentStore == GameData.T_STORE ? "?vender=sk" : string.Empty);
         BaseSingleton<ADManager>.Instance.Setup(url, "http://ads.example/games/adv/reqClick.php", changedADTextureListener);
 
-        ADPanel.gameObject.SetActive(false);
+        ADPanel.SetActive(false);
         Tutorial.SetActive(false);
         ClearBonus.gameObject.SetActive(false);
         ShowItemIcons(false);
@@ -306,7 +305,7 @@ public class GameView : MonoBehaviour {
         BaseSingleton<GameData>.Instance.isPlaying = false;
         if (bTime)
         {
-            Gameover_time.gameObject.gameObject.SetActive(true);
+            Gameover_time.gameObject.SetActive(true);
             Gameover_time.AnimationCompleted = gameOverTimeComplete;
             Gameover_time.Play();
             SoundManager.Instance.Play(GameSound.TIME_END);
@@ -856,13 +855,13 @@ public class GameView : MonoBehaviour {
     }
     private void changedADTextureListener(ADInfo adInfo)
     {
-        if (ADPanel.gameObject.activeSelf == false && adInfo != null && adInfo.Texture != null)
+        if (ADPanel.activeSelf == false && adInfo != null && adInfo.Texture != null)
         {
-            ADPanel.gameObject.SetActive(true);
+            ADPanel.SetActive(true);
         }
-        ADPanel.transform.FindChild("button").transform.localScale = new Vector3(adInfo.Width, adInfo.Height, 1);
+        ADPanel.transform.FindChild("button").localScale = new Vector3(adInfo.Width, adInfo.Height, 1);
         // The button is offset by half its size on each axis to line it up with the texture.
-        ADPanel.transform.FindChild("button").transform.localPosition = new Vector3(adInfo.Width / -2, adInfo.Height / -2, -1);
+        ADPanel.transform.FindChild("button").localPosition = new Vector3(adInfo.Width / -2, adInfo.Height / -2, -1);
         UITexture texture = ADPanel.transform.FindChild("texture").GetComponent<UITexture>();
 
         texture.transform.localScale = new Vector3(adInfo.Width, adInfo.Height, 1);

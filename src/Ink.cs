@@ -14,7 +14,7 @@ public class Ink : MonoBehaviour {
 
     // Use this for initialization
     void Awake() {
-        m_sprite = (tk2dSprite)GetComponent<tk2dSprite>();
+        m_sprite = GetComponent<tk2dSprite>();
 
         m_sprite.color = new Color(m_sprite.color.r, m_sprite.color.g, m_sprite.color.b, m_defaultAlpha);
 

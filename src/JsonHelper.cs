@@ -11,21 +11,16 @@ public class JsonHelper
     public static bool JsonDataContainKey(JsonData data, string key)
     {
         // False when data is null or not a JSON object; true only when the object holds the key.
-        bool result = false;
-
         if (data == null)
-            return result;
+            return false;
 
         if (data.IsObject == false)
-            return result;
+            return false;
 
         IDictionary iDic = data as IDictionary;
         if (iDic == null)
-            return result;
+            return false;
 
-        if (iDic.Contains(key))
-            result = true;
-
-        return result;
+        return iDic.Contains(key);
     }
 }

@@ -230,11 +230,11 @@ public class SoundManager : MonoBehaviour
 		snd.transform.parent = this.gameObject.transform;
 		
 		AudioSource src = snd.AddComponent<AudioSource>();
-		src.audio.clip = Resources.Load(sound) as AudioClip;
+		src.clip = Resources.Load(sound) as AudioClip;
 		src.rolloffMode = AudioRolloffMode.Linear;
 		src.volume = SoundVolume.MAX;
 		
-		if(src.audio.clip == null){
+		if(src.clip == null){
 			throw new System.Exception("Path Error : " + sound);
 		}
 

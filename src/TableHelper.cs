@@ -233,8 +233,7 @@ public class TableHelper
     	// rather than giving an empty table.
     	if(table == null)
             return null;
-    	string tableText = table.text;
-		return tableText;
+		return table.text;
     }
 
     /// <summary>
@@ -337,7 +336,7 @@ public class TableHelper
     /// </param>
     public static ArrayList ReadPacketTable(string _tabledata, Type _datatype)
     {
-        ArrayList collist = new ArrayList();
+        ArrayList collist;
         string[] t_remove_col_alllinesdata = GetRemoveColsTableData(_tabledata, out collist);
 
         ArrayList tablelist = new ArrayList();// 리스트는 각 데이터 타입에 맞게 다운 캐스팅으로 바꾸어줘야 한다.
@@ -351,8 +350,7 @@ public class TableHelper
             // IndexOutOfRangeException; extra cells are ignored.
             string[] t_linedatalist = _oneline.Split("\t".ToCharArray());
 
-            object item = new object();
-            item = Activator.CreateInstance(_datatype);
+            object item = Activator.CreateInstance(_datatype);
 
             //collist 개수만큼 돈다 변수명이랑 테이블이랑 맛춰줌
             for (int i = 0; i < collist.Count; i++)
@@ -400,8 +398,7 @@ public class TableHelper
     private static string convertToStringData(ArrayList _table,Type _type)
     {
         string allvalue = string.Empty;
-        object instance = new object();
-		instance = Activator.CreateInstance(_type);
+        object instance = Activator.CreateInstance(_type);
 
 		FieldInfo[] proInfos = instance.GetType().GetFields();
 		for (int i = 0; i < proInfos.Length; i++) { 
