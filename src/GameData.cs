@@ -242,7 +242,7 @@ public class GameData : BaseSingleton<GameData>
         int disRemovePoint = (int)(Define.FISH_DIS_POINT * (instance.CurrentWave + 1) * (instance.usePackItem ? 0.5f : 1));
         // Caps the loss at the current score, so the popup shows what was actually removed. A
         // score of 30 against a penalty of 50 removes 30.
-        int removeValue = (BaseSingleton<GameData>.instance.CurrentWaveScore - disRemovePoint) > 0 ? disRemovePoint : (disRemovePoint + (BaseSingleton<GameData>.instance.CurrentWaveScore - disRemovePoint));
+        int removeValue = (BaseSingleton<GameData>.instance.CurrentWaveScore - disRemovePoint) > 0 ? disRemovePoint : BaseSingleton<GameData>.instance.CurrentWaveScore;
 
         BaseSingleton<GameData>.instance.CurrentWaveScore = Mathf.Max(0, BaseSingleton<GameData>.instance.CurrentWaveScore - removeValue);
         ShowDisplayScore(new Vector3(position.x, position.y + 50, LAYER_EFFECT), "" + removeValue, AddScore.DECREASE_TOP_COLOR, "AddScore");
